@@ -107,6 +107,7 @@ public class mask_centre : MonoBehaviour
 
             // Only reached when the collided object has a MeshFilter with a mesh. The trigger path
             // below copies the sprite without that condition.
+            if (collision.gameObject.GetComponent<SpriteRenderer>() == null) return;
             ChangeSprite(collision.gameObject.GetComponent<SpriteRenderer>().sprite);
         }
     }
@@ -135,6 +136,7 @@ public class mask_centre : MonoBehaviour
             }
         }
 
+        if (collision.gameObject.GetComponent<SpriteRenderer>() == null) return;
         Debug.Log(collision.gameObject.GetComponent<SpriteRenderer>().sprite);
         ChangeSprite(collision.gameObject.GetComponent<SpriteRenderer>().sprite);
     }

@@ -23,6 +23,10 @@ public class recover : MonoBehaviour
     {
         mySpriteRenderer = GetComponent<SpriteRenderer>();
         myMeshCollider = GetComponent<MeshCollider>();
+        if (myMeshCollider != null)
+        {
+            originalMesh = myMeshCollider.sharedMesh;
+        }
         maskCentreScript = GetComponent<mask_centre>();
         
         if (mySpriteRenderer != null)

@@ -117,6 +117,16 @@ public class JobTests
         Assert.False(Get<mask_centre>("Player").isScrew);
         Program.Command("touch Leaf");
         Assert.Equal("leaf", Sprite());
+        // A piece with a MeshCollider keeps its collider mesh through the recovery.
+        GameObject piece = new GameObject("Piece");
+        piece.AddComponent<SpriteRenderer>().sprite = start;
+        Mesh mesh = piece.AddComponent<MeshCollider>().sharedMesh = new Mesh { name = "piece" };
+        piece.AddComponent<recover>().mask_Centre = Get<mask_centre>("Player");
+        Program.Command("wait 0.02");
+        piece.GetComponent<SpriteRenderer>().sprite = look.sprite;
+        Program.Command("wait 5.1");
+        Assert.Same(start, piece.GetComponent<SpriteRenderer>().sprite);
+        Assert.Same(mesh, piece.GetComponent<MeshCollider>().sharedMesh);
     }
 
     [Fact]
